@@ -30,7 +30,7 @@ namespace BOWZOOM.Patches
 		/// The key name goes straight to Input.GetKey(string), so it must be a Unity key name such
 		/// as "z".
 		/// </summary>
-		public static ConfigEntry<string> zoomKeyCfg = CustomConfigFile.Bind("ZOOM_CONFIG", "USE-KEY-VAL", "Z", "USE-KEY-VAL CONFIG.");
+		public static ConfigEntry<string> zoomKeyCfg = CustomConfigFile.Bind("ZOOM_CONFIG", "USE-KEY-VAL", "z", "USE-KEY-VAL CONFIG.");
 
 		private static bool zoomEnabled = false;
 		private static bool zoomKeyEnabled = false;
@@ -39,7 +39,7 @@ namespace BOWZOOM.Patches
 		/// zooming frame and is reset to it when zoom stops.
 		/// </summary>
 		private static float smooth = UseInventory.Instance.chargeTime;
-		private static int oldFOV;
+		private static int oldFOV = CurrentSettings.Instance.fov;
 		private static T GetValue<T>(object instance, string fieldname)
 		{
 			return Traverse.Create(instance).Field(fieldname).GetValue<T>();
