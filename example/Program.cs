@@ -31,8 +31,9 @@ while ((line = Console.ReadLine()) != null)
 				Input.held.Add(Input.KeyFromName(rest));
 				break;
 			case "release":
-				Input.held.Remove(Input.KeyFromName(rest));
-				Input.released.Add(Input.KeyFromName(rest));
+				KeyCode key = Input.KeyFromName(rest);
+				Input.held.Remove(key);
+				Input.released.Add(key);
 				break;
 			case "item":
 				Hotbar.Instance.currentItem = rest == "" ? null : new InventoryItem { name = rest };
