@@ -8,7 +8,7 @@ using UnityEngine;
 
 CurrentSettings.Instance = new CurrentSettings { fov = 70 };
 UseInventory.Instance = new UseInventory { chargeTime = 0.5f };
-MoveCamera.Instance = new MoveCamera();
+MoveCamera.Instance = new MoveCamera { fov = 70 };
 Hotbar.Instance = new Hotbar();
 PlayerInput player = new PlayerInput();
 ChatBox chat = new ChatBox();

@@ -100,15 +100,22 @@ namespace BOWZOOM.Tests
 			host.Release(KeyCode.Mouse0);
 			Assert.Equal(70f, host.Frame());
 			Assert.Equal(70f, host.Frame());
+
+			Hotbar.Instance.currentItem = null;
+			Input.held.Add(KeyCode.Mouse0);
+			Assert.Equal(70f, host.Frame());
+			host.Release(KeyCode.Mouse0);
+			host.Frame();
 		}
 
 		[Fact]
-		public void HoldingTheZoomKeyZoomsAndEmptiesTheItemInUse()
+		public void HoldingTheZoomKeyZoomsAndKeepsTheItemInUse()
 		{
-			UseInventory.Instance.currentItem = new InventoryItem { name = "Oak Bow" };
+			InventoryItem bow = new InventoryItem { name = "Oak Bow" };
+			UseInventory.Instance.currentItem = bow;
 			Input.held.Add(KeyCode.Z);
 			Assert.Equal(69.3f, host.Frame());
-			Assert.Null(UseInventory.Instance.currentItem);
+			Assert.Same(bow, UseInventory.Instance.currentItem);
 			host.Release(KeyCode.Z);
 			Assert.Equal(70f, host.Frame());
 		}
@@ -162,6 +169,12 @@ namespace BOWZOOM.Tests
 			Input.held.Add(KeyCode.Z);
 			Assert.Equal(70f, host.Frame());
 			host.Release(KeyCode.Z);
+			host.Frame();
+
+			Hotbar.Instance.currentItem = null;
+			Input.held.Add(KeyCode.Mouse0);
+			Assert.Equal(70f, host.Frame());
+			host.Release(KeyCode.Mouse0);
 			host.Frame();
 			host.Chat("/bow key true");
 		}

@@ -89,7 +89,7 @@ namespace BOWZOOM.Patches
 					}
 					UseInventory b = UseInventory.Instance;
 					InventoryItem a = null;
-					b.currentItem = a;
+					a = b.currentItem;
 					if (a)
 					{
 						MoveCamera.Instance.UpdateFov(Mathf.Lerp(CurrentSettings.Instance.fov, CurrentSettings.Instance.fov - normalZoom.Value, smooth * Time.deltaTime));
@@ -101,6 +101,10 @@ namespace BOWZOOM.Patches
 					if (zoomEnabled)
 					{
 						smooth += UseInventory.Instance.chargeTime;
+						if (!Hotbar.Instance.currentItem)
+						{
+							return;
+						}
 						// Names must match exactly, case included ("Birch bow", "Fir bow"). Any
 						// other item leaves the FOV unchanged.
 						if (Hotbar.Instance.currentItem.name == "Oak Bow")
@@ -142,6 +146,10 @@ namespace BOWZOOM.Patches
 				if (zoomEnabled)
 				{
 					smooth += UseInventory.Instance.chargeTime;
+					if (!Hotbar.Instance.currentItem)
+					{
+						return;
+					}
 					if (Hotbar.Instance.currentItem.name == "Oak Bow")
 					{
 						MoveCamera.Instance.UpdateFov(Mathf.Lerp(CurrentSettings.Instance.fov, CurrentSettings.Instance.fov - oak_bow.Value, smooth * Time.deltaTime));
@@ -183,6 +191,10 @@ namespace BOWZOOM.Patches
 		private static void Postfix(ChatBox __instance, string message)
 		{
 
+			if (!message.StartsWith("/"))
+			{
+				return;
+			}
 			// Substring(1) drops the leading slash. Splitting on single spaces means each argument
 			// must sit in a fixed position.
 			string[] text = message.Substring(1).Split(new char[] { ' ' });
