@@ -87,10 +87,7 @@ namespace BOWZOOM.Patches
 					{
 						MoveCamera.Instance.UpdateFov(Mathf.Lerp(CurrentSettings.Instance.fov, CurrentSettings.Instance.fov - normalZoom.Value, smooth * Time.deltaTime));
 					}
-					UseInventory b = UseInventory.Instance;
-					InventoryItem a = null;
-					a = b.currentItem;
-					if (a)
+					if (UseInventory.Instance.currentItem)
 					{
 						MoveCamera.Instance.UpdateFov(Mathf.Lerp(CurrentSettings.Instance.fov, CurrentSettings.Instance.fov - normalZoom.Value, smooth * Time.deltaTime));
 						return;
