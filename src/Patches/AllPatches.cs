@@ -179,10 +179,10 @@ namespace BOWZOOM.Patches
 				}
 			}
 		}
-		private static void replyToSender(ChatBox __instance, string message)
+		private static void replyToSender(ChatBox chatBox, string message)
 		{
 			// Posted with sender -1 and a red prefix, then the colour switches to yellow.
-			__instance.AppendMessage(-1, "<color=red> [CONFIG]: " + message + "<color=yellow>", "");
+			chatBox.AppendMessage(-1, "<color=red> [CONFIG]: " + message + "<color=yellow>", "");
 		}
 		[HarmonyPatch(typeof(ChatBox), "SendMessage")]
 		private static void Postfix(ChatBox __instance, string message)
@@ -196,8 +196,8 @@ namespace BOWZOOM.Patches
 			// must sit in a fixed position.
 			string[] text = message.Substring(1).Split(new char[] { ' ' });
 			//This part get the command in the text, removing the /, so its easier to choose which command.
-			string a = text[0].ToLower();
-			if (a == "config")
+			string command = text[0].ToLower();
+			if (command == "config")
 			{
 				if (text[1].ToLowerInvariant() == "bowzoom")
 				{
@@ -220,7 +220,7 @@ namespace BOWZOOM.Patches
 					}
 				}
 			}
-			if (a == "bow")
+			if (command == "bow")
 			{
 				if (text[1].ToLowerInvariant() == "key")
 				{
